@@ -32,8 +32,9 @@ namespace System.DirectoryServices
         {
             if (methodName != "Members")
                 throw new NotSupportedException(methodName);
-            string sHost = Path.Replace("WinNT://", "").Split('/')[0];
-            string sGroup = Path.Substring(Path.IndexOf('/', "WinNT://".Length) + 1).Split(',')[0];
+            string[] sParts = Path.Replace("WinNT://", "").Split('/', ',');
+            string sHost = sParts[0];
+            string sGroup = sParts[1];
             string[][] groups = File.ReadAllLines("group").Select(l => l.Split(':')).Where(f => f.Length > 3).ToArray();
 
             List<DirectoryEntry> members = new List<DirectoryEntry>();

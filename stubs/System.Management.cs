@@ -77,6 +77,7 @@ namespace System.Management
             foreach (string sLine in File.ReadAllLines("wmi.txt"))
             {
                 string sTmp = sLine.Trim();
+                int iEquals = sTmp.IndexOf('=');
                 if (sTmp.StartsWith("[") && sTmp.EndsWith("]"))
                 {
                     current = new ManagementObject();
@@ -84,10 +85,10 @@ namespace System.Management
                     if (string.Equals(current.ClassName, m.Groups[1].Value, StringComparison.OrdinalIgnoreCase))
                         collection.Add(current);
                 }
-                else if (current != null && sTmp.Contains("="))
+                else if (current != null && iEquals > 0)
                 {
-                    string sName = sTmp.Substring(0, sTmp.IndexOf('='));
-                    string sValue = sTmp.Substring(sTmp.IndexOf('=') + 1);
+                    string sName = sTmp.Substring(0, iEquals);
+                    string sValue = sTmp.Substring(iEquals + 1);
                     if (sValue.StartsWith("{") && sValue.EndsWith("}"))
                         current.Properties[sName] = sValue.Length == 2 ? new string[0] : sValue.Substring(1, sValue.Length - 2).Split(',');
                     else
