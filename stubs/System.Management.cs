@@ -36,7 +36,6 @@ namespace System.Management
 
     public class ManagementObject
     {
-        internal string ClassName;
         internal Dictionary<string, object> Properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
         // A property that the instance lacks reads as null.
@@ -81,8 +80,7 @@ namespace System.Management
                 if (sTmp.StartsWith("[") && sTmp.EndsWith("]"))
                 {
                     current = new ManagementObject();
-                    current.ClassName = sTmp.Substring(1, sTmp.Length - 2);
-                    if (string.Equals(current.ClassName, m.Groups[1].Value, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(sTmp.Substring(1, sTmp.Length - 2), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase))
                         collection.Add(current);
                 }
                 else if (current != null && iEquals > 0)

@@ -23,8 +23,9 @@ namespace ProgramTests
             string source = Path.Combine(Root, "stubs", "host");
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(host + file.Substring(source.Length)));
-                File.Copy(file, host + file.Substring(source.Length));
+                string target = host + file.Substring(source.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
             }
         }
 
