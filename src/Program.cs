@@ -299,7 +299,7 @@ namespace ICEREPORT
                     // Each controller pass prepends a comma, so dropping the first character
                     // leaves a plain list. For example, ",0,1" becomes "0,1".
                     sReturn = sReturn.Substring(1, sReturn.Length - 1);
-                    string[] sDiskControllers = sReturn.Split(',');
+                    string[] sDiskControllers = sReturn.Split(',').Distinct().ToArray();
 
                     int k;
                     // Every vdisk number is queried under every controller. A pair that does not
@@ -375,9 +375,10 @@ namespace ICEREPORT
                 System.Console.WriteLine("RAM installed: \t\t" + lRamd.ToString() + "MB");
                 System.Console.WriteLine("RAM windows uses : \t" + lTotalRam.ToString() + "MB");
                 // The ratio is memory visible to Windows over installed module memory, times 100.
-                // For example, 16000 of 16384 MB gives about 97.66.
-                System.Console.WriteLine("RAM in use (%) \t\t" + (System.Convert.ToDecimal(lTotalRam) /
-                    System.Convert.ToDecimal(lRamd) * 100));
+                // For example, 16000 of 16384 MB gives about 97.66. With no modules reported, as on
+                // some virtual machines, it prints NULL.
+                System.Console.WriteLine("RAM in use (%) \t\t" + (lRamd == 0 ? "NULL" : (System.Convert.ToDecimal(lTotalRam) /
+                    System.Convert.ToDecimal(lRamd) * 100).ToString()));
 
                 System.Console.WriteLine(sHeadBar);
 
@@ -586,13 +587,15 @@ namespace ICEREPORT
                 {
                     p.Start();
                     // Only stdout is read to the end. Stderr is not redirected, and the process is
-                    // not waited on or disposed.
+                    // waited on here and disposed after the catch.
                     sResult = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
                 }
                 catch (Exception e)
                 {
                     System.Console.WriteLine("{0} Exception caught.", e);
                 }
+                p.Dispose();
             }
             else
             {
@@ -970,7 +973,7 @@ namespace ICEREPORT
             // plain list such as "0,1". A blank result from any controller still leaves an empty
             // entry, and that entry is queried like any other.
             sDisks = sDisks.Substring(1, sDisks.Length - 1);
-            string[] sDiskControllers = sDisks.Split(',');
+            string[] sDiskControllers = sDisks.Split(',').Distinct().ToArray();
 
             for (int k = 0; k < sControllers.Length; k++)
             {

@@ -100,6 +100,15 @@ namespace ProgramTests
         }
 
         [Fact]
+        public void FullReportWithNoMemoryModulesStillFinishes()
+        {
+            string wmi = Path.Combine(host, "wmi.txt");
+            File.WriteAllText(wmi, File.ReadAllText(wmi).Replace("[Win32_PhysicalMemory]", "[Win32_PhysicalMemoryArray]"));
+            string output = Run(null);
+            AssertContainsAll(output, "RAM installed: \t\t0MB", "RAM in use (%) \t\tNULL\n", "RBA END DATA:");
+        }
+
+        [Fact]
         public void AnyOtherArgumentIsTheBehindFirewallText()
         {
             string output = Run("behind the DMZ firewall");
