@@ -22,7 +22,7 @@ namespace ICEREPORT
             scope.Connect();
 
             bool bIsDell = false;
-            bool b64bit = false;
+            bool bIsServer = false;
             float fDivider = 1000000000;
             int i;
             string sRetVals = "";
@@ -203,11 +203,11 @@ namespace ICEREPORT
                 {
                     try
                     {
-                        // Despite the name, b64bit is set from a "SERVER" caption. Together with
+                        // bIsServer is set from a "SERVER" caption. Together with
                         // bIsDell, it gates all of the Dell report sections.
                         if (OSresult["Caption"].ToString().ToUpper().Contains("SERVER") == true)
                         {
-                            b64bit = true;
+                            bIsServer = true;
                         }
                         // IntPtr.Size reports the bitness of this process, not of the OS. A 32-bit
                         // build on a 64-bit OS prints "32bit".
@@ -247,7 +247,7 @@ namespace ICEREPORT
                 }
                 System.Console.WriteLine(sHeadBar);
 
-                if (bIsDell == true && b64bit == true && sOmreportFilePath != "not-found")
+                if (bIsDell == true && bIsServer == true && sOmreportFilePath != "not-found")
                 {
                     System.Console.WriteLine("** [b]Dell Processor Report[/b] **");
                     System.Console.WriteLine(DellProcessorReport(runCmd(sOmreportFilePath, " chassis processors")));
@@ -282,7 +282,7 @@ namespace ICEREPORT
                 }
                 System.Console.WriteLine(sHeadBar);
 
-                if (bIsDell == true && b64bit == true && sOmreportFilePath != "not-found")
+                if (bIsDell == true && bIsServer == true && sOmreportFilePath != "not-found")
                 {
                     //get dell controller
                     sDisks = DellStorageControllers(runCmd(sOmreportFilePath, " storage controller -fmt XML"));
@@ -341,7 +341,7 @@ namespace ICEREPORT
                 }
                 System.Console.WriteLine(sHeadBar);
 
-                if (bIsDell == true && b64bit == true && sOmreportFilePath != "not-found")
+                if (bIsDell == true && bIsServer == true && sOmreportFilePath != "not-found")
                 {
                     System.Console.WriteLine("** [b]Dell Chassis Report[/b] **");
                     System.Console.WriteLine(DellChassisReport(runCmd(sOmreportFilePath, " chassis"),
@@ -382,7 +382,7 @@ namespace ICEREPORT
 
                 System.Console.WriteLine(sHeadBar);
 
-                if (bIsDell == true && b64bit == true && sOmreportFilePath != "not-found")
+                if (bIsDell == true && bIsServer == true && sOmreportFilePath != "not-found")
                 {
                     System.Console.WriteLine("** [b]Dell Memory Report[/b] **");
                     System.Console.WriteLine(DellMemoryReport(runCmd(sOmreportFilePath, " chassis memory")));
