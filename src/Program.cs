@@ -292,32 +292,32 @@ namespace ICEREPORT
                     // Builds the comma list of vdisk numbers across all controllers.
                     for (i = 0; i < sControllers.Length; i++)
                     {
-                        sRetVals = DellDiskControllers(runCmd(sOmreportFilePath, " storage vdisk controller=" +
+                        sRetVals = DellVirtualDisks(runCmd(sOmreportFilePath, " storage vdisk controller=" +
                                 sControllers[i] + " -fmt XML"));
                         sReturn = sReturn + "," + sRetVals;
                     }
                     // Each controller pass prepends a comma, so dropping the first character
                     // leaves a plain list. For example, ",0,1" becomes "0,1".
                     sReturn = sReturn.Substring(1, sReturn.Length - 1);
-                    string[] sDiskControllers = sReturn.Split(',').Distinct().ToArray();
+                    string[] sVirtualDisks = sReturn.Split(',').Distinct().ToArray();
 
                     int k;
                     // Every vdisk number is queried under every controller. A pair that does not
                     // exist makes the parsers throw, and the catch skips that pair.
                     for (k = 0; k < sControllers.Length; k++)
                     {
-                        for (i = 0; i < sDiskControllers.Length; i++)
+                        for (i = 0; i < sVirtualDisks.Length; i++)
                         {
                             sReturn = runCmd(sOmreportFilePath, " storage pdisk controller=" +
                                 sControllers[k] + " vdisk=" +
-                                sDiskControllers[i] + " -fmt XML");
+                                sVirtualDisks[i] + " -fmt XML");
 
                             try
                             {
                                 sRetVals = DellPhysicalDisks(sReturn);
                                 sDisks = sDisks + "," + sRetVals;
                                 sDrives.AppendLine("\r\nStorage Controller(" + sControllers[k] + ") -> Virtual Disk(" +
-                                    sDiskControllers[i] + ") -> Disk(s)" + sRetVals);
+                                    sVirtualDisks[i] + ") -> Disk(s)" + sRetVals);
 
                                 sDrives.AppendLine("---- Disk(s)" + sRetVals + " status= " +
                                     DellPhysicalDisksStatus(sReturn).Replace("2", "OK"));
@@ -679,7 +679,7 @@ namespace ICEREPORT
                 return sReturn;
         }
 
-        public static string DellDiskControllers(string sInput)
+        public static string DellVirtualDisks(string sInput)
         {
             string[] sTmpStrs = sInput.Split((char)13);
             string sReturn = "";
@@ -964,7 +964,7 @@ namespace ICEREPORT
             string sReturn2;
             for (int i = 0; i < sControllers.Length; i++)
             {
-                sReturn2 = DellDiskControllers(
+                sReturn2 = DellVirtualDisks(
                     runCmd(sDellCheckHealthOmreportFilePath, " storage vdisk controller=" + sControllers[i] + " -fmt XML"));
                 sDisks = sDisks + "," + sReturn2;
             }
@@ -973,14 +973,14 @@ namespace ICEREPORT
             // plain list such as "0,1". A blank result from any controller still leaves an empty
             // entry, and that entry is queried like any other.
             sDisks = sDisks.Substring(1, sDisks.Length - 1);
-            string[] sDiskControllers = sDisks.Split(',').Distinct().ToArray();
+            string[] sVirtualDisks = sDisks.Split(',').Distinct().ToArray();
 
             for (int k = 0; k < sControllers.Length; k++)
             {
-                for (int j = 0; j < sDiskControllers.Length; j++)
+                for (int j = 0; j < sVirtualDisks.Length; j++)
                 {
                     sReturn2 = runCmd(sDellCheckHealthOmreportFilePath, " storage pdisk controller=" +
-                        sControllers[k] + " vdisk=" + sDiskControllers[j] + " -fmt XML");
+                        sControllers[k] + " vdisk=" + sVirtualDisks[j] + " -fmt XML");
                     try
                     {
                         // Cleared first, so a throw inside DellPhysicalDisks does not leave the
@@ -989,7 +989,7 @@ namespace ICEREPORT
                         sRetVals = DellPhysicalDisks(sReturn2);
                         sDisks = sDisks + "," + sRetVals;
                         sDrives.AppendLine("\r\nStorage Controller(" + sControllers[k] + ") -> Virtual Disk(" +
-                            sDiskControllers[j] + ") -> Disk(s)" + sRetVals);
+                            sVirtualDisks[j] + ") -> Disk(s)" + sRetVals);
 
                         sReturn = DellPhysicalDisksStatus(sReturn2);
                         string[] sDrivStat = sReturn.Split(',');
