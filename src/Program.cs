@@ -941,11 +941,9 @@ namespace ICEREPORT
         }
 
         //wrapper for running Dell Chassis healthchecks for CORE
-        public static string DellChassisCheckHealth(string sDDellCheckHealthOmreportFilePath, string sHWfail)
+        public static string DellChassisCheckHealth(string sDellCheckHealthOmreportFilePath, string sHWfail)
         {
-            string sReturn = "";
-            sReturn = DellChassisReport(runCmd(sDDellCheckHealthOmreportFilePath, " chassis"), sHWfail);
-            return sReturn;
+            return DellChassisReport(runCmd(sDellCheckHealthOmreportFilePath, " chassis"), sHWfail);
         }
 
         //wrapper for running Dell Storage healthchecks for CORE
