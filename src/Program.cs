@@ -655,7 +655,7 @@ namespace ICEREPORT
         {
             // Splitting on CR alone leaves the LF at the start of each next piece. The value is
             // still found because only text after the last '>' is kept.
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -666,9 +666,9 @@ namespace ICEREPORT
                     sTmp = sTmp.Replace("</CONTROLLERNUM>", "");
                     // Text after the last '>' on the line, once the closing tag is removed, is the
                     // tag value. For example, "<ControllerNum>0</ControllerNum>" gives "0".
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                 }
             }
             // With a single digit plus comma, such as "0,", the length is 2, so the trailing comma
@@ -681,7 +681,7 @@ namespace ICEREPORT
 
         public static string DellVirtualDisks(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -690,9 +690,9 @@ namespace ICEREPORT
                 {
                     string sTmp = sTmpStrs[i].ToUpper();
                     sTmp = sTmp.Replace("</LOGICALDRIVENUM>", "");
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                 }
             }
             // Strips the trailing comma. Empty input yields "", which later becomes one empty
@@ -705,7 +705,7 @@ namespace ICEREPORT
 
         public static string DellPhysicalDisks(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             try
@@ -716,9 +716,9 @@ namespace ICEREPORT
                     {
                         string sTmp = sTmpStrs[i].ToUpper();
                         sTmp = sTmp.Replace("</DEVICEID>", "");
-                        int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                        int iStop = sTmp.ToString().Length;
-                        sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                        int iStrt = sTmp.LastIndexOf(">") + 1;
+                        int iStop = sTmp.Length;
+                        sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                     }
                 }
             }
@@ -735,7 +735,7 @@ namespace ICEREPORT
 
         public static string DellPhysicalDisksStatus(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -744,9 +744,9 @@ namespace ICEREPORT
                 {
                     string sTmp = sTmpStrs[i].ToUpper();
                     sTmp = sTmp.Replace("</OBJSTATUS>", "");
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                 }
             }
             // Throws on input with no ObjStatus tag. Callers rely on their surrounding catch.
@@ -755,7 +755,7 @@ namespace ICEREPORT
 
         public static string DellPhysicalDisksProductNum(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -764,9 +764,9 @@ namespace ICEREPORT
                 {
                     string sTmp = sTmpStrs[i].ToUpper();
                     sTmp = sTmp.Replace("</PRODUCTID>", "");
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                 }
             }
             // Throws on input with no ProductID tag. Callers rely on their surrounding catch.
@@ -775,7 +775,7 @@ namespace ICEREPORT
 
         public static string DellPhysicalDisksCapacity(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -784,9 +784,9 @@ namespace ICEREPORT
                 {
                     string sTmp = sTmpStrs[i].ToUpper();
                     sTmp = sTmp.Replace("</USEDSPACE>", "");
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sReturn = sReturn + sTmp.ToString().Substring(iStrt, iStop - iStrt) + ",";
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sReturn = sReturn + sTmp.Substring(iStrt, iStop - iStrt) + ",";
                 }
             }
             // Throws on input with no UsedSpace tag. Callers rely on their surrounding catch.
@@ -795,7 +795,7 @@ namespace ICEREPORT
 
         public static string DellGetRAIDinfo(string sInput)
         {
-            string[] sTmpStrs = sInput.Split((char)13);
+            string[] sTmpStrs = sInput.Split('\r');
             string sReturn = "";
             string sEOL = "\r\n";
             for (int i = 0; i < sTmpStrs.Length; i++)
@@ -813,9 +813,9 @@ namespace ICEREPORT
                     sTmp = sTmp.Replace("ID", "").Replace("LAYOUT", "").Replace(" ", "").Replace(":", "");
                     sTmp = sTmp.Replace("STATUS", "").Replace("SIZE", "");
                     sTmp = sTmp.Replace("RAI-D", "RAID");
-                    int iStrt = sTmp.ToString().LastIndexOf(">") + 1;
-                    int iStop = sTmp.ToString().Length;
-                    sTmp = sTmp.ToString().Substring(iStrt, iStop - iStrt);
+                    int iStrt = sTmp.LastIndexOf(">") + 1;
+                    int iStop = sTmp.Length;
+                    sTmp = sTmp.Substring(iStrt, iStop - iStrt);
                     sTmp = sTmp.Replace("\r\n", "").Replace("\r", "").Replace("\n", "");
 
                     // Which text gets appended depends on which label the original line held. A
