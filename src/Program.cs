@@ -17,8 +17,8 @@ namespace ICEREPORT
     {
         static void Main(string[] args)
         {
-            ConnectionOptions o = new ConnectionOptions();
-            ManagementScope scope = new ManagementScope(@"\\localhost\root\cimv2", o);
+            ConnectionOptions options = new ConnectionOptions();
+            ManagementScope scope = new ManagementScope(@"\\localhost\root\cimv2", options);
             scope.Connect();
 
             bool bIsDell = false;
@@ -417,10 +417,10 @@ namespace ICEREPORT
                         // Each one is wrapped in a DirectoryEntry to read its path.
                         foreach (object member in (IEnumerable)group.Invoke("Members"))
                         {
-                            using (DirectoryEntry x = new DirectoryEntry(member))
+                            using (DirectoryEntry memberEntry = new DirectoryEntry(member))
                             {
-                                System.Console.WriteLine(x.Path.Replace("WinNT://", "").Replace("/", "\\") +
-                                    " (" + x.SchemaClassName + ")");
+                                System.Console.WriteLine(memberEntry.Path.Replace("WinNT://", "").Replace("/", "\\") +
+                                    " (" + memberEntry.SchemaClassName + ")");
                             }
                         }
                     }
@@ -571,17 +571,17 @@ namespace ICEREPORT
             }
         }
 
-        public static string runCmd(string sCmd1, string sArguments)
+        public static string runCmd(string sCmdFilePath, string sArguments)
         {
             // "0" is returned when the process fails to start. A missing executable gives a
             // message string instead, so callers always get a string and never null.
             string sResult = "0";
-            if (File.Exists(sCmd1) == true)
+            if (File.Exists(sCmdFilePath) == true)
             {
                 Process p = new Process();
                 p.StartInfo.UseShellExecute = false;
                 p.StartInfo.RedirectStandardOutput = true;
-                p.StartInfo.FileName = sCmd1;
+                p.StartInfo.FileName = sCmdFilePath;
                 p.StartInfo.Arguments = sArguments;
                 try
                 {
@@ -599,7 +599,7 @@ namespace ICEREPORT
             }
             else
             {
-                sResult = "Could not find " + sCmd1 + " continuing ";
+                sResult = "Could not find " + sCmdFilePath + " continuing ";
             }
             return sResult;
         }//runCmd
